@@ -1576,7 +1576,7 @@ namespace QueryMaker
 			{
 				Cryptor crypt = new Cryptor();
 				sContent = crypt.EncryptMessage(sContent, 
-					"YOUR_ENCRYPTION_KEY");
+					"");
 			}
 
 			StreamWriter file = File.CreateText(sFileName);
@@ -1762,7 +1762,7 @@ namespace QueryMaker
 			string sContent = m_oDoc.OuterXml;
 			Cryptor crypt = new Cryptor();
 			string sEContent = crypt.EncryptMessage(sContent, 
-				"YOUR_ENCRYPTION_KEY");
+				"");
 
 			// *** Create a memory buffer of the memory
 			MemoryStream oMem = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(sEContent));
@@ -1800,7 +1800,8 @@ namespace QueryMaker
 
 			dgValues.DataSource = pValues;
 
-			dgTables.Expand(-1);
+			// *** The DataSet shows as one row (mono's Expand has no -1 for all rows)
+			dgTables.Expand(0);
 		}
 
 		protected void ParseEvent(object sender, ParseEventArgs args)

@@ -706,9 +706,9 @@ namespace HTTPQuery
 				throw(new HQException("An action attribute is required for submit target forms."));
 			}
 
-			if (sMethod == "POST")
+			if ((sMethod == "POST") || (sMethod == "GET"))
 			{
-				PostToURL(oPageNode, sAction, sBaseId);
+				PostToURL(oPageNode, sAction, sBaseId, sMethod);
 			}
 
 		}
@@ -860,7 +860,7 @@ namespace HTTPQuery
 		}
 
 		
-		private void PostToURL(XmlNode oPageNode, string sURL, string sBaseId) 
+		private void PostToURL(XmlNode oPageNode, string sURL, string sBaseId, string sMethod) 
 		{
 
 			//Create the Request
@@ -876,16 +876,21 @@ namespace HTTPQuery
 
 			bool bNavOk = true;
 			string sHTML = "";
+
+			//a GET sends the form data as the query string
+			if (sMethod == "GET")
+			{
+				sURL += "?" + m_oGetBlocks[sBaseId];
+			}
 			WebRequest oRequest = WebRequest.Create(sURL);
 			SetCookies(oRequest);
-			oRequest.Method = "POST";
-			
-			oRequest.ContentType = "application/x-www-form-urlencoded";
+			oRequest.Method = sMethod;
 
 			//Create the post message
 
-			if (sURL != null)
+			if (sMethod == "POST")
 			{
+				oRequest.ContentType = "application/x-www-form-urlencoded";
 				bNavOk = WriteToURL(oRequest, sBaseId);
 			}
 			

@@ -1,0 +1,7 @@
+using System;
+
+namespace HTTPQuery
+{
+	//handler for Query.OnParseEvent
+	public delegate void ParseEventHandler(object sender, ParseEventArgs e);
+}

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Text;
+using HTTPQuery;
+using Xunit;
+
+namespace Tests
+{
+	public class QueryTests
+	{
+		private List<ParseEventArgs> m_oEvents = new List<ParseEventArgs>();
+
+		//a query file as the caller hands it to Query: encrypted
+		private string Encrypt(string sQueries, string sRoot)
+		{
+			return new Cryptor().EncryptMessage(sRoot + sQueries + "</HttpQuery>", "");
+		}
+
+		private Query Load(string sQueries, string sRoot = "<HttpQuery registered='true'>")
+		{
+			Query oQuery = new Query(new MemoryStream(Encoding.UTF8.GetBytes(Encrypt(sQueries, sRoot))));
+			oQuery.OnParseEvent += delegate(object sender, ParseEventArgs e) { m_oEvents.Add(e); };
+			return oQuery;
+		}
+
+		private Query Run(string sQueries)
+		{
+			Query oQuery = Load(sQueries);
+			oQuery.Execute("q");
+			return oQuery;
+		}
+
+		[Fact]
+		public void GetReadsAValueFromTheFetchedPage()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<html><body><p>hello</p></body></html>"))
+			{
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Get name='v' node='//p'/></Page></Query>");
+
+				Assert.Equal("hello", oQuery.Values["v"]);
+				Assert.Contains(m_oEvents, e => e.Type == ParseEventType.Query && e.Message == "Query Complete");
+			}
+		}
+
+		[Fact]
+		public void SubmitPostsTheSetsToARelativeActionWithTheCookieAndParsesTheAnswer()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<form action='post.html' method='post'><input name='x'></form>")
+				.Page("/a/post.html", "<p>done</p>"))
+			{
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Find node='//form'>"
+					+ "<Set name='x' value='1'/><Submit page='p2'/></Find></Page><Page id='p2'><Get name='r' node='//p'/></Page></Query>");
+
+				Assert.Contains("POST /a/post.html x=1& cookie:sid=s1;", oServer.Requests);
+				Assert.Equal("done", oQuery.Values["r"]);
+			}
+		}
+
+		[Fact]
+		public void SubmitByGetSendsTheSetsAsTheQueryString()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<form action='find.html' method='get'></form>")
+				.Page("/a/find.html", "<p>{query}</p>"))
+			{
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Find node='//form'>"
+					+ "<Set name='a' value='1'/><Set name='b' value='2'/><Submit page='result'/></Find></Page>"
+					+ "<Page id='result'><Get name='r' node='//p'/></Page></Query>");
+
+				Assert.Contains("GET /a/find.html?a=1&b=2&  cookie:sid=s1;", oServer.Requests);
+				Assert.Equal("?a=1&b=2&", oQuery.Values["r"]);
+			}
+		}
+
+		[Fact]
+		public void JumpFollowsARelativeHref()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<a href='next.html'>next</a>")
+				.Page("/a/next.html", "<p>there</p>"))
+			{
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'>"
+					+ "<Jump node='//a/@href' page='p2'/></Page><Page id='p2'><Get name='r' node='//p'/></Page></Query>");
+
+				Assert.Equal("there", oQuery.Values["r"]);
+			}
+		}
+
+		[Fact]
+		public void FindRunsItsChildrenOnEveryMatch()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/p1.html", "<div><span>a</span></div><div><span>b</span></div>"))
+			{
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/p1.html'>"
+					+ "<Find node='//div'><Get name='s' node='span'/></Find></Page></Query>");
+
+				Assert.Equal(new string[] { "a", "b" }, oQuery.Values.GetValues("s"));
+			}
+		}
+
+		[Fact]
+		public void GetTableFillsAColumnPerCol()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/p1.html",
+				"<table><tr><td>1</td><td> one </td></tr><tr><td>2</td><td>two</td></tr></table>"))
+			{
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/p1.html'>"
+					+ "<GetTable name='t' rows='//table/tr'><Col name='n' node='td[1]'/><Col name='w' node='td[2]'/></GetTable></Page></Query>");
+
+				DataTable oTable = oQuery.TableData.Tables["t"];
+				Assert.Equal(2, oTable.Rows.Count);
+				Assert.Equal("one", oTable.Rows[0]["w"]);
+				Assert.Equal("2", oTable.Rows[1]["n"]);
+			}
+		}
+
+		[Fact]
+		public void AParamDefaultIsPutIntoASetValue()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/p1.html", "<form action='post.html' method='post'></form>"))
+			{
+				Run("<Query id='q'><Params><Param id='who' default='bob'/></Params><Page id='p1' target='" + oServer.Root + "/p1.html'>"
+					+ "<Find node='//form'><Set name='x' value='hi {who}'/><Submit/></Find></Page></Query>");
+
+				Assert.Contains("POST /post.html x=hi bob& cookie:sid=s1;", oServer.Requests);
+			}
+		}
+
+		[Fact]
+		public void XHTMLPathGetsOneFilePerPage()
+		{
+			string sDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(sDir);
+			using (LocalServer oServer = new LocalServer().Page("/p1.html", "<p>1").Page("/p2.html", "<p>2"))
+			{
+				Query oQuery = Load("<Query id='q'><Page id='p1' target='" + oServer.Root + "/p1.html'/>"
+					+ "<Page id='p2' target='" + oServer.Root + "/p2.html'/></Query>");
+				oQuery.XHTMLPath = sDir;
+				oQuery.Execute("q");
+
+				Assert.Equal(new string[] { "p1.htm", "p2.htm" }, Array.ConvertAll(Directory.GetFiles(sDir), Path.GetFileName));
+				Assert.Contains("<p>2</p>", File.ReadAllText(Path.Combine(sDir, "p2.htm")));
+			}
+		}
+
+		[Fact]
+		public void QueryRunsAnEncryptedFile()
+		{
+			string sFile = Path.GetTempFileName();
+			using (LocalServer oServer = new LocalServer().Page("/p1.html", "<p>filed</p>"))
+			{
+				File.WriteAllText(sFile, Encrypt("<Query id='q'><Page id='p1' target='" + oServer.Root + "/p1.html'>"
+					+ "<Get name='v' node='//p'/></Page></Query>", "<HttpQuery registered='true'>"));
+				Query oQuery = new Query(sFile);
+				oQuery.Execute("q");
+
+				Assert.Equal("filed", oQuery.Values["v"]);
+			}
+		}
+
+		[Fact]
+		public void AnUnregisteredFileIsRefusedOutsideQueryMaker()
+		{
+			Query oQuery = Load("<Query id='q'><Page id='p1' target='http://localhost/'/></Query>", "<HttpQuery registered='false'>");
+
+			HQException oError = Assert.Throws<HQException>(() => oQuery.Execute("q"));
+			Assert.Contains("unregestered", oError.Message);
+			Assert.Empty(m_oEvents);
+		}
+
+		[Fact]
+		public void AnUnknownQueryIdIsRefused()
+		{
+			HQException oError = Assert.Throws<HQException>(() => Load("<Query id='q'/>").Execute("other"));
+			Assert.Equal("Query node 'other' not found.", oError.Message);
+		}
+
+		[Fact]
+		public void AParamWithNoValueIsRefused()
+		{
+			HQException oError = Assert.Throws<HQException>(() => Run("<Query id='q'><Params><Param id='who'/></Params><Page id='p1' target='http://localhost/'/></Query>"));
+			Assert.Equal("Query Parameter 'who' does not have a value.", oError.Message);
+			Assert.Empty(m_oEvents);
+		}
+
+		[Fact]
+		public void AGetWithoutANameIsLoggedAndTheRunGoesOn()
+		{
+			using (LocalServer oServer = new LocalServer().Page("/p1.html", "<p>1</p>").Page("/p2.html", "<p>2</p>"))
+			{
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/p1.html'><Get node='//p'/></Page>"
+					+ "<Page id='p2' target='" + oServer.Root + "/p2.html'><Get name='v' node='//p'/></Page></Query>");
+
+				Assert.Contains(m_oEvents, e => e.Type == ParseEventType.Error && e.Message == "Get tags must have a 'name' attribute.");
+				Assert.Equal("2", oQuery.Values["v"]);
+			}
+		}
+	}
+}
