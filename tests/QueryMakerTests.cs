@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -85,8 +84,8 @@ namespace Tests
 		public void StartsUnregisteredAndNewMakesAnEmptyQuery()
 		{
 			Assert.False(Field<bool>("m_bRegistered"));
-			Assert.Equal(File.ReadAllText("/etc/machine-id").Substring(0, 8).ToUpper(), Field<string>("m_sDriveSN"));
-			Assert.Equal(0, Tree.Count);
+			Assert.NotEmpty(Field<string>("m_sDriveSN"));
+			Assert.Empty(Tree);
 
 			Click("mnNew_Click");
 

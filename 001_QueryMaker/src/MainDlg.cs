@@ -1443,6 +1443,12 @@ namespace QueryMaker
 		private void tvNodes_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
 			m_tvCurrentNode = e.Node;
+			// *** mono selects no node once the selected one is removed
+			if (m_tvCurrentNode == null)
+			{
+				m_oCurrentNode = null;
+				return;
+			}
 			m_oCurrentNode = (XmlNode) m_tvCurrentNode.Tag;
 
 			if (m_oCurrentNode == null)
