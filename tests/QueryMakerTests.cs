@@ -69,12 +69,11 @@ namespace Tests
 			Call(m_oDlg, "LoadDoc");
 		}
 
-		private string OpenXml(string sQuery, string sRoot = "<HttpQuery>")
+		private void OpenXml(string sQuery, string sRoot = "<HttpQuery>")
 		{
 			string sFile = TempFile(".xml");
 			File.WriteAllText(sFile, sRoot + sQuery + "</HttpQuery>");
 			Open(sFile);
-			return sFile;
 		}
 
 		private const string QUERY = "<Query id='q1'><Params><Param id='p'/></Params><Page id='pg' target='http://host/a.html'>"
