@@ -61,6 +61,7 @@ namespace Tests
 				}
 				byte[] oBytes = Encoding.UTF8.GetBytes(sPage.Replace("{query}", oRequest.Url.Query));
 				oContext.Response.Headers.Add("Set-Cookie", "sid=s1; path=/");
+				oContext.Response.ContentLength64 = oBytes.Length;
 				oContext.Response.OutputStream.Write(oBytes, 0, oBytes.Length);
 				oContext.Response.Close();
 			}

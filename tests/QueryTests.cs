@@ -35,54 +35,36 @@ namespace Tests
 		[Fact]
 		public void GetReadsAValueFromTheFetchedPage()
 		{
-			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<html><body><p>hello</p></body></html>"))
+			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<html><head><title>Shop &amp; Co</title></head><body><p>hello</p></body></html>"))
 			{
-				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Get name='v' node='//p'/></Page></Query>");
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Get name='v' node='//p'/>"
+					+ "<Get name='title' node='//title'/></Page></Query>");
 
 				Assert.Equal("hello", oQuery.Values["v"]);
+				Assert.Equal("Shop & Co", oQuery.Values["title"]);
 				Assert.Contains(m_oEvents, e => e.Type == ParseEventType.Query && e.Message == "Query Complete");
 			}
 		}
 
 		[Fact]
-		public void SubmitPostsTheSetsToARelativeActionWithTheCookieAndParsesTheAnswer()
+		public void JumpAndSubmitByGetAndPostFollowRelativeLinksWithTheCookieAndParseEachAnswer()
 		{
-			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<form action='post.html' method='post'><input name='x'></form>")
-				.Page("/a/post.html", "<p>done</p>"))
+			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<a href='next.html'>next</a>"
+				+ "<form action='find.html' method='get'></form><form action='post.html' method='post'><input name='x'></form>")
+				.Page("/a/next.html", "<p>there</p>").Page("/a/find.html", "<p>{query}</p>").Page("/a/post.html", "<p>done</p>"))
 			{
-				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Find node='//form'>"
-					+ "<Set name='x' value='1'/><Submit page='p2'/></Find></Page><Page id='p2'><Get name='r' node='//p'/></Page></Query>");
+				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Jump node='//a/@href' page='p2'/>"
+					+ "<Find node='//form[@method=\"get\"]'><Set name='a' value='1'/><Set name='b' value='2'/><Submit page='p3'/></Find>"
+					+ "<Find node='//form[@method=\"post\"]'><Set name='x' value='1'/><Submit page='p4'/></Find></Page>"
+					+ "<Page id='p2'><Get name='j' node='//p'/></Page><Page id='p3'><Get name='g' node='//p'/></Page>"
+					+ "<Page id='p4'><Get name='r' node='//p'/></Page></Query>");
 
-				Assert.Contains("POST /a/post.html x=1& cookie:sid=s1;", oServer.Requests);
-				Assert.Equal("done", oQuery.Values["r"]);
-			}
-		}
-
-		[Fact]
-		public void SubmitByGetSendsTheSetsAsTheQueryString()
-		{
-			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<form action='find.html' method='get'></form>")
-				.Page("/a/find.html", "<p>{query}</p>"))
-			{
-				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'><Find node='//form'>"
-					+ "<Set name='a' value='1'/><Set name='b' value='2'/><Submit page='result'/></Find></Page>"
-					+ "<Page id='result'><Get name='r' node='//p'/></Page></Query>");
-
+				Assert.Equal("there", oQuery.Values["j"]);
 				Assert.Contains("GET /a/find.html?a=1&b=2&  cookie:sid=s1;", oServer.Requests);
-				Assert.Equal("?a=1&b=2&", oQuery.Values["r"]);
-			}
-		}
-
-		[Fact]
-		public void JumpFollowsARelativeHref()
-		{
-			using (LocalServer oServer = new LocalServer().Page("/a/p1.html", "<a href='next.html'>next</a>")
-				.Page("/a/next.html", "<p>there</p>"))
-			{
-				Query oQuery = Run("<Query id='q'><Page id='p1' target='" + oServer.Root + "/a/p1.html'>"
-					+ "<Jump node='//a/@href' page='p2'/></Page><Page id='p2'><Get name='r' node='//p'/></Page></Query>");
-
-				Assert.Equal("there", oQuery.Values["r"]);
+				Assert.Equal("?a=1&b=2&", oQuery.Values["g"]);
+				Assert.Contains("POST /a/post.html a=1&b=2&x=1& cookie:sid=s1;", oServer.Requests);
+				Assert.Equal("done", oQuery.Values["r"]);
+				Assert.DoesNotContain(m_oEvents, e => e.Type == ParseEventType.Error);
 			}
 		}
 

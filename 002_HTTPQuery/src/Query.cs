@@ -941,7 +941,9 @@ namespace HTTPQuery
 			StreamReader responseReader = new StreamReader(responseStream);
 			Console.WriteLine(response.Headers.ToString());
 			CollectCookies(response);
-			return responseReader.ReadToEnd();
+			string sHTML = responseReader.ReadToEnd();
+			responseReader.Close();
+			return sHTML;
 		
 		}
 

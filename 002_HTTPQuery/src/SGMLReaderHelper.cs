@@ -9,6 +9,13 @@ namespace HTTPQuery
 	/// </summary>
 	public class SGMLReaderHelper
 	{
+		//title and textarea hold text, not CDATA
+		static SGMLReaderHelper()
+		{
+			HtmlNode.ElementsFlags.Remove("title");
+			HtmlNode.ElementsFlags.Remove("textarea");
+		}
+
 		public string ProcessString(string sHTML)
 		{
 			HtmlDocument oDoc = new HtmlDocument();
