@@ -60,7 +60,7 @@ namespace Tests
 					oContext.Response.StatusCode = 404;
 				}
 				byte[] oBytes = Encoding.UTF8.GetBytes(sPage.Replace("{query}", oRequest.Url.Query));
-				oContext.Response.Headers.Add("Set-Cookie", "sid=s1; path=/");
+				oContext.Response.Headers.Add("Set-Cookie", "sid=czE=; path=/");
 				oContext.Response.ContentLength64 = oBytes.Length;
 				oContext.Response.OutputStream.Write(oBytes, 0, oBytes.Length);
 				oContext.Response.Close();

@@ -57,6 +57,23 @@ namespace Tests
 			Field<TreeView>("tvNodes").SelectedNode = oNode;
 		}
 
+		//closes the next message box that the dialog shows
+		private void Dismiss()
+		{
+			Timer oTimer = new Timer();
+			oTimer.Interval = 100;
+			oTimer.Tick += delegate
+			{
+				Form oBox = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != m_oDlg);
+				if (oBox != null)
+				{
+					oTimer.Stop();
+					oBox.Close();
+				}
+			};
+			oTimer.Start();
+		}
+
 		private static string TempFile(string sExtension)
 		{
 			return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + sExtension);
@@ -107,10 +124,13 @@ namespace Tests
 		[Fact]
 		public void SaveWritesAnHtqThatOpensAgainAndSaveAsXmlWritesPlainXml()
 		{
-			OpenXml(QUERY);
 			string sHtq = TempFile(".htq");
 			typeof(MainDlg).GetField("m_sFileName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_oDlg, sHtq);
+			//with no document there is nothing to save
+			Click("mnuSave_Click");
+			Assert.False(File.Exists(sHtq));
 
+			OpenXml(QUERY);
 			Click("mnuSave_Click");
 			string sXml = TempFile(".xml");
 			Call(m_oDlg, "SaveDoc", sXml, false);
@@ -137,6 +157,11 @@ namespace Tests
 
 			Assert.Equal("pg2", ((XmlNode)oPage.Tag).Attributes["id"].Value);
 			Assert.Equal("Page: pg2 (http://host/a.html)", oPage.Text);
+
+			//Params has no tab of its own: a click in the tree leaves the Page tab's boxes out of it
+			Select(Tree[0].Nodes[0]);
+			Call(m_oDlg, "tvNodes_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+			Assert.Equal("<Params><Param id=\"p\" /></Params>", ((XmlNode)Tree[0].Nodes[0].Tag).OuterXml);
 		}
 
 		[Fact]
@@ -169,11 +194,22 @@ namespace Tests
 
 			Assert.Equal(2, ((XmlNode)oFind.Tag).SelectNodes("Get").Count);
 			Assert.Equal("Get: g", oFind.Nodes[1].Text);
+
+			//text that is no XML node is refused
+			Clipboard.SetDataObject("not a node");
+			Dismiss();
+			Click("mnuPaste_Click");
+			Assert.Equal(2, oFind.Nodes.Count);
 		}
 
 		[Fact]
 		public void NewQueryAddsAQueryWithParams()
 		{
+			//before any document, Copy does nothing and New Query makes one
+			Click("mnuCopy_Click");
+			Click("mnuNewQuery_Click");
+			Assert.Equal("Query: New Query", Tree[0].Text);
+
 			OpenXml(QUERY);
 			Click("mnuNewQuery_Click");
 
@@ -184,6 +220,12 @@ namespace Tests
 		[Fact]
 		public void ExecuteFillsTheLogValuesTablesAndContent()
 		{
+			//a query that can't run says why in the log
+			OpenXml("<Query id='q0'/>", "<HttpQuery registered='true'>");
+			Select(Tree[0]);
+			Click("mnuExecute_Click");
+			Assert.Contains("Queries must have atleast one Page tag with an target attribute set.", Field<ListBox>("lbLog").Items.Cast<string>());
+
 			using (LocalServer oServer = new LocalServer().Page("/p1.html", "<p>hello</p><table><tr><td>1</td></tr></table>"))
 			{
 				OpenXml("<Query id='q1'><Page id='p1' target='" + oServer.Root + "/p1.html'><Get name='v' node='//p'/>"

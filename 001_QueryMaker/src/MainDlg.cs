@@ -1292,7 +1292,18 @@ namespace QueryMaker
 			if (dlgOpen.ShowDialog(this) == DialogResult.Cancel)
 				return;
 
-			LoadDoc(dlgOpen.FileName);
+			XmlDocument oDoc = m_oDoc;
+			try
+			{
+				LoadDoc(dlgOpen.FileName);
+			}
+			catch (Exception ex)
+			{
+				// *** Keep the open document
+				m_oDoc = oDoc;
+				MessageBox.Show(this, ex.Message);
+				return;
+			}
 			m_sFileName = dlgOpen.FileName;
 			this.Text = "Query Maker [" +m_sFileName+ "]";
 			LoadDoc();
@@ -1502,6 +1513,9 @@ namespace QueryMaker
 			TabPage pPage = (TabPage) oEdit.Parent;
 
 			string sTag1 = (string) pPage.Tag;
+			// *** A node without a tab of its own still shows the last tab
+			if (sTag1 != m_oCurrentNode.Name)
+				return;
 			string sTag = (string) oEdit.Tag;
 			string[] sFields = sTag.Split(' ');
 			sTag = sFields[0];
@@ -1523,6 +1537,9 @@ namespace QueryMaker
 
 		private void mnuSave_Click(object sender, System.EventArgs e)
 		{
+			if (m_oDoc == null)
+				return;
+
 			if (m_sFileName == "")
 			{
 				dlgSave.FilterIndex = 2;
@@ -1556,6 +1573,7 @@ namespace QueryMaker
 			} 
 			catch 
 			{
+				throw;
 			}
 
 			// *** Decrypt
@@ -1592,6 +1610,9 @@ namespace QueryMaker
 
 		private void mnuSaveAs_Click(object sender, System.EventArgs e)
 		{
+			if (m_oDoc == null)
+				return;
+
 			dlgSave.FilterIndex = 2;
 			dlgSave.DefaultExt = "htq";
 			if (dlgSave.ShowDialog(this) == DialogResult.Cancel)
@@ -1611,6 +1632,9 @@ namespace QueryMaker
 
 		private void mnuSaveAsXML_Click(object sender, System.EventArgs e)
 		{
+			if (m_oDoc == null)
+				return;
+
 			dlgSave.FilterIndex = 1;
 			dlgSave.DefaultExt = "xml";
 			if (dlgSave.ShowDialog(this) == DialogResult.Cancel)
@@ -1722,6 +1746,9 @@ namespace QueryMaker
 
 		private void mnuRemove_Click(object sender, System.EventArgs e)
 		{
+			if (m_oCurrentNode == null)
+				return;
+
 			if (MessageBox.Show(this, "Delete selected node?", "Delete?", 
 				MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
 				return;
@@ -1732,6 +1759,13 @@ namespace QueryMaker
 
 		private void mnuNewQuery_Click(object sender, System.EventArgs e)
 		{
+			// *** No document yet: a new one holds the new query
+			if (m_oDoc == null)
+			{
+				mnNew_Click(sender, e);
+				return;
+			}
+
 			XmlElement oQuery = m_oDoc.CreateElement("Query");
 			m_oDoc.DocumentElement.AppendChild(oQuery);
 			XmlAttribute oId = m_oDoc.CreateAttribute("id");
@@ -1776,7 +1810,15 @@ namespace QueryMaker
 			// *** Create a Query out of it
 			Query oQ = new Query(oMem);
 			oQ.OnParseEvent +=new ParseEventHandler(ParseEvent);
-			oQ.Execute(sQuery);
+			try
+			{
+				oQ.Execute(sQuery);
+			}
+			catch (HQException ex)
+			{
+				lbLog.Items.Add(ex.Message);
+				return;
+			}
 
 			dgTables.DataSource = oQ.TableData;
 			
@@ -1817,11 +1859,17 @@ namespace QueryMaker
 
 		private void mnuCopy_Click(object sender, System.EventArgs e)
 		{
+			if (m_oCurrentNode == null)
+				return;
+
 			Clipboard.SetDataObject(m_oCurrentNode.OuterXml);
 		}
 
 		private void mnuPaste_Click(object sender, System.EventArgs e)
 		{
+			if (m_oCurrentNode == null)
+				return;
+
 			IDataObject objData = Clipboard.GetDataObject();
 			if(objData.GetDataPresent(DataFormats.Text)) 
 			{
@@ -1829,7 +1877,15 @@ namespace QueryMaker
 
 				XmlDocument oDoc = new XmlDocument();
 				oDoc.XmlResolver = null;
-				oDoc.LoadXml(sData);
+				try
+				{
+					oDoc.LoadXml(sData);
+				}
+				catch (XmlException)
+				{
+					MessageBox.Show(this, "The clipboard holds no XML node.");
+					return;
+				}
 				XmlNode oImport = m_oDoc.ImportNode(oDoc.DocumentElement, true);
 				bool bCanInsert = false;
 				switch (m_oCurrentNode.Name)

@@ -303,7 +303,7 @@ namespace HTTPQuery
 
 				foreach(string sCookie in sCookieArray)
 				{
-					string[] sCookieBits = sCookie.Split('=');
+					string[] sCookieBits = sCookie.Split(new char[] {'='}, 2);
 					if (sCookieBits.Length == 2)
 					{
 
@@ -402,7 +402,7 @@ namespace HTTPQuery
 			sHTML = oCommentRegex.Replace(sHTML,"");
 		
 			//remove xmlns
-			System.Text.RegularExpressions.Regex oXmlnsRegex = new System.Text.RegularExpressions.Regex("xmlns[\\s]*=[\\s]*\".*\"");
+			System.Text.RegularExpressions.Regex oXmlnsRegex = new System.Text.RegularExpressions.Regex("xmlns[\\s]*=[\\s]*\"[^\"]*\"");
 			sHTML = oXmlnsRegex.Replace(sHTML,"");
 
 			return sHTML;
@@ -488,8 +488,12 @@ namespace HTTPQuery
 				return;
 			}
 
-			//create the new table
-			DataTable oTable = m_dsDataSet.Tables.Add(sName);
+			//create the new table, or go on with the one that an earlier match of a Find made
+			DataTable oTable = m_dsDataSet.Tables[sName];
+			if (oTable == null)
+			{
+				oTable = m_dsDataSet.Tables.Add(sName);
+			}
 
 			XmlNodeList oCols = oGTNode.SelectNodes("Col");
 			int iColCount = oCols.Count;
@@ -511,7 +515,10 @@ namespace HTTPQuery
 				}
 				
 				sColNames[iCol] = oColNameAttr.Value;
-				oTable.Columns.Add(oColNameAttr.Value,sName.GetType());
+				if (!oTable.Columns.Contains(oColNameAttr.Value))
+				{
+					oTable.Columns.Add(oColNameAttr.Value,sName.GetType());
+				}
 
 				XmlAttribute oColNodeAttr = oColNode.Attributes["node"];
 				if (oColNodeAttr == null)
@@ -777,12 +784,12 @@ namespace HTTPQuery
 			}
 
 			//Combine
-			string sURL = sActualInput.ToLower();
+			string sURL = sActualInput;
 			string sTargetDir = m_oBasePaths[sBaseId];
 			sURL = sURL.Replace("./", sTargetDir + "/");
 			
 			
-			if  ((!sURL.StartsWith("http://")) && (!sURL.StartsWith("file://")))
+			if  ((!sURL.ToLower().StartsWith("http://")) && (!sURL.ToLower().StartsWith("file://")))
 			{
 				sURL = sTargetDir + "/" + sActualInput;
 			}
@@ -845,14 +852,14 @@ namespace HTTPQuery
 				sGetBlock = "";
 			}
 
-			sPostBlock += sField;
+			sPostBlock += WebUtility.UrlEncode(sField);
 			sPostBlock += "=";
-			sPostBlock += sValue;
+			sPostBlock += WebUtility.UrlEncode(sValue);
 			sPostBlock += "&";
 			
-			sGetBlock += sField;
+			sGetBlock += WebUtility.UrlEncode(sField);
 			sGetBlock += "=";
-			sGetBlock += sValue;
+			sGetBlock += WebUtility.UrlEncode(sValue);
 			sGetBlock += "&";
 			
 			m_oPostBlocks[sBaseId] = sPostBlock;
@@ -900,7 +907,7 @@ namespace HTTPQuery
 			}
 
 			//Treat this as a Page
-			string sTargetDir = GetBasePath(sURLLower);
+			string sTargetDir = GetBasePath(sURL);
 			if (oPageNode != null)
 			{
 				m_oBasePaths[oPageNode.Attributes["id"].Value] = sTargetDir;
@@ -915,7 +922,7 @@ namespace HTTPQuery
 			
 			string sPostRequest = m_oPostBlocks[sBaseId];
 			
-			if (sPostRequest != "")
+			if ((sPostRequest != null) && (sPostRequest != ""))
 			{
 
 				byte[] buffer = null;
