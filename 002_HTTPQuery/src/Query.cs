@@ -839,6 +839,9 @@ namespace HTTPQuery
 		{
 
 			ParseLog(ParseEventType.Information, "Setting form value: " + sField + "=" + sValue);
+			//both blocks carry the form data URL encoded
+			sField = WebUtility.UrlEncode(sField);
+			sValue = WebUtility.UrlEncode(sValue);
 			string sPostBlock = m_oPostBlocks[sBaseId];
 			string sGetBlock = m_oGetBlocks[sBaseId];
 			
@@ -852,14 +855,14 @@ namespace HTTPQuery
 				sGetBlock = "";
 			}
 
-			sPostBlock += WebUtility.UrlEncode(sField);
+			sPostBlock += sField;
 			sPostBlock += "=";
-			sPostBlock += WebUtility.UrlEncode(sValue);
+			sPostBlock += sValue;
 			sPostBlock += "&";
 			
-			sGetBlock += WebUtility.UrlEncode(sField);
+			sGetBlock += sField;
 			sGetBlock += "=";
-			sGetBlock += WebUtility.UrlEncode(sValue);
+			sGetBlock += sValue;
 			sGetBlock += "&";
 			
 			m_oPostBlocks[sBaseId] = sPostBlock;
