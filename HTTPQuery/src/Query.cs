@@ -580,18 +580,18 @@ namespace HTTPQuery
 
 
 
-		protected void Set(XmlNode oSetNode, XmlNode oFindNode, string sBaseId)
+		protected void Set(XmlNode oContentNode, XmlNode oSetNode, string sBaseId)
 		{
 
 			//grab the attributes
-			XmlAttribute oNameAttr = oFindNode.Attributes["name"];
+			XmlAttribute oNameAttr = oSetNode.Attributes["name"];
 			if (oNameAttr == null)
 			{
 				throw(new HQException("Set tags must have a 'name' attribute."));
 			}
 			string sName = oNameAttr.Value;
 			
-			XmlAttribute oValueAttr = oFindNode.Attributes["value"];
+			XmlAttribute oValueAttr = oSetNode.Attributes["value"];
 			if (oValueAttr == null)
 			{
 				throw(new HQException("Set tags must have a 'value' attribute."));
@@ -626,18 +626,18 @@ namespace HTTPQuery
 
 		}
 
-		protected void Get(XmlNode oGetNode, XmlNode oFindNode)
+		protected void Get(XmlNode oContentNode, XmlNode oGetNode)
 		{
 
 			//grab the attributes
-			XmlAttribute oNameAttr = oFindNode.Attributes["name"];
+			XmlAttribute oNameAttr = oGetNode.Attributes["name"];
 			if (oNameAttr == null)
 			{
 				throw(new HQException("Get tags must have a 'name' attribute."));
 			}
 			string sName = oNameAttr.Value;
 			
-			XmlAttribute oNodeAttr = oFindNode.Attributes["node"];
+			XmlAttribute oNodeAttr = oGetNode.Attributes["node"];
 			if (oNodeAttr == null)
 			{
 				throw(new HQException("Get tags must have a 'node' attribute."));
@@ -645,7 +645,7 @@ namespace HTTPQuery
 			string sNode = oNodeAttr.Value;
 			
 			//Try and find the nodes
-			XmlNodeList oNodes = oGetNode.SelectNodes(sNode);
+			XmlNodeList oNodes = oContentNode.SelectNodes(sNode);
 			foreach (XmlNode oNode in oNodes)
 			{
 				
@@ -656,10 +656,10 @@ namespace HTTPQuery
 
 		}
 
-		protected void Submit(XmlNode oSubmitNode, XmlNode oFindNode, string sBaseId)
+		protected void Submit(XmlNode oContentNode, XmlNode oSubmitNode, string sBaseId)
 		{
 
-			XmlAttribute oPageAttr = oFindNode.Attributes["page"];
+			XmlAttribute oPageAttr = oSubmitNode.Attributes["page"];
 			string sPage = "";
 			if (oPageAttr != null)
 			{
@@ -680,12 +680,12 @@ namespace HTTPQuery
 			//defaults to GET
 			string sMethod = "GET";
 			
-			XmlAttribute oMethodAttr = oSubmitNode.Attributes["method"];
+			XmlAttribute oMethodAttr = oContentNode.Attributes["method"];
 			if (oMethodAttr != null)
 			{
 				sMethod = oMethodAttr.Value;
 			}
-			oMethodAttr = oFindNode.Attributes["method"];
+			oMethodAttr = oSubmitNode.Attributes["method"];
 			if (oMethodAttr != null)
 			{
 				sMethod = oMethodAttr.Value;
@@ -694,12 +694,12 @@ namespace HTTPQuery
 		
 			//find url
 			string sAction = "";
-			XmlAttribute oActionAttr = oSubmitNode.Attributes["action"];
+			XmlAttribute oActionAttr = oContentNode.Attributes["action"];
 			if (oActionAttr != null)
 			{
 				sAction = oActionAttr.Value;
 			}
-			oActionAttr = oFindNode.Attributes["action"];
+			oActionAttr = oSubmitNode.Attributes["action"];
 			if (oActionAttr != null)
 			{
 				sAction = oActionAttr.Value;
@@ -721,13 +721,13 @@ namespace HTTPQuery
 		}
 
 
-		protected void Jump(XmlNode oJumpNode, XmlNode oFindNode, string sBaseId)
+		protected void Jump(XmlNode oContentNode, XmlNode oJumpNode, string sBaseId)
 		{
 
 			string sInput = "";
 			string sSelect = "";
 
-			XmlAttribute oInputAttr = oFindNode.Attributes["target"];
+			XmlAttribute oInputAttr = oJumpNode.Attributes["target"];
 			if (oInputAttr != null)
 			{
 				sInput = oInputAttr.Value;
@@ -735,7 +735,7 @@ namespace HTTPQuery
 
 			
 			
-			XmlAttribute oSelectAttr = oFindNode.Attributes["node"];
+			XmlAttribute oSelectAttr = oJumpNode.Attributes["node"];
 			if (oSelectAttr != null)
 			{
 				sSelect = oSelectAttr.Value;
@@ -753,7 +753,7 @@ namespace HTTPQuery
 			if (sSelect != "")
 			{
 
-				XmlNodeList oSelectNodes = oJumpNode.SelectNodes(sSelect);
+				XmlNodeList oSelectNodes = oContentNode.SelectNodes(sSelect);
 				sActualInput = "";
 				foreach (XmlNode oSelectNode in oSelectNodes)
 				{
@@ -765,7 +765,7 @@ namespace HTTPQuery
 				
 		
 			//get the target id
-			XmlAttribute oPageAttr = oFindNode.Attributes["page"];
+			XmlAttribute oPageAttr = oJumpNode.Attributes["page"];
 			if (oPageAttr == null)
 			{
 				throw(new HQException("Jump tags must have a 'page' attribute."));
