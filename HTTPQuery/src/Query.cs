@@ -298,8 +298,7 @@ namespace HTTPQuery
 			string sCookies = oResponse.Headers["Set-Cookie"];
 			if (sCookies != null)
 			{
-				string sSplitters = ";,";
-				string[] sCookieArray = sCookies.Split(sSplitters.ToCharArray());
+				string[] sCookieArray = sCookies.Split(';', ',');
 
 				foreach(string sCookie in sCookieArray)
 				{
@@ -517,7 +516,7 @@ namespace HTTPQuery
 				sColNames[iCol] = oColNameAttr.Value;
 				if (!oTable.Columns.Contains(oColNameAttr.Value))
 				{
-					oTable.Columns.Add(oColNameAttr.Value,sName.GetType());
+					oTable.Columns.Add(oColNameAttr.Value,typeof(string));
 				}
 
 				XmlAttribute oColNodeAttr = oColNode.Attributes["node"];
@@ -794,19 +793,13 @@ namespace HTTPQuery
 				sURL = sTargetDir + "/" + sActualInput;
 			}
 
-			bool bNavOk = true;
-			string sHTML = "";
-
 			ParseLog(ParseEventType.Navigation, "Jumping to: " + sURL);
 
 			WebRequest oRequest = WebRequest.Create(sURL);
 			oRequest.Method = "GET";
 			SetCookies(oRequest);
 			
-			if (bNavOk)
-			{
-				sHTML = RetrieveFromURL(oRequest);
-			}
+			string sHTML = RetrieveFromURL(oRequest);
 
 			string sBasePath = GetBasePath(sURL);
 
@@ -928,8 +921,7 @@ namespace HTTPQuery
 			if ((sPostRequest != null) && (sPostRequest != ""))
 			{
 
-				byte[] buffer = null;
-				buffer =System.Text.Encoding.ASCII.GetBytes(sPostRequest.ToString());
+				byte[] buffer = Encoding.ASCII.GetBytes(sPostRequest);
 				request.ContentLength = buffer.Length;
 				Stream requestStream = request.GetRequestStream();
 				requestStream.Write (buffer, 0, buffer.Length);
