@@ -1354,14 +1354,14 @@ namespace QueryMaker
 
 		private void LoadParams(XmlNode oQuery, TreeNode tnQuery)
 		{
-			TreeNode tnP3 = new TreeNode("Params");
-			tnQuery.Nodes.Insert(0, tnP3);
+			TreeNode tnParams = new TreeNode("Params");
+			tnQuery.Nodes.Insert(0, tnParams);
 			XmlNode oParams = oQuery.SelectSingleNode("Params");
-			tnP3.Tag = oParams;
+			tnParams.Tag = oParams;
 			XmlNodeList oParamList = oQuery.SelectNodes("Params/Param");
 			foreach (XmlNode oParam in oParamList)
 			{
-				LoadParam(oParam, tnP3);
+				LoadParam(oParam, tnParams);
 			}
 		}
 
@@ -1512,9 +1512,9 @@ namespace QueryMaker
 			TextBox oEdit = (TextBox) sender;	
 			TabPage pPage = (TabPage) oEdit.Parent;
 
-			string sTag1 = (string) pPage.Tag;
+			string sPageTag = (string) pPage.Tag;
 			// *** A node without a tab of its own still shows the last tab
-			if (sTag1 != m_oCurrentNode.Name)
+			if (sPageTag != m_oCurrentNode.Name)
 				return;
 			string sTag = (string) oEdit.Tag;
 			string[] sFields = sTag.Split(' ');
