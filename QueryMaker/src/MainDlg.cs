@@ -20,8 +20,8 @@ namespace QueryMaker
 		private System.Windows.Forms.Panel pnlBottomRight;
 		private System.Windows.Forms.TabControl tcMain;
 		private System.Windows.Forms.TabPage tpParseLog;
-		private System.Windows.Forms.TabPage tcValues;
-		private System.Windows.Forms.TabPage tcTables;
+		private System.Windows.Forms.TabPage tpValues;
+		private System.Windows.Forms.TabPage tpTables;
 		private System.Windows.Forms.TabControl tcProps;
 		private System.Windows.Forms.TabPage tpFind;
 		private System.Windows.Forms.TabPage tpSet;
@@ -35,7 +35,7 @@ namespace QueryMaker
 		private System.Windows.Forms.TextBox tbQueryId;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.OpenFileDialog dlgOpen;
-		private System.Windows.Forms.TabPage tnPage;
+		private System.Windows.Forms.TabPage tpPage;
 		private System.Windows.Forms.TextBox tbParamId;
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.TextBox tbParamName;
@@ -187,9 +187,9 @@ namespace QueryMaker
 			this.tcMain = new System.Windows.Forms.TabControl();
 			this.tpParseLog = new System.Windows.Forms.TabPage();
 			this.lbLog = new System.Windows.Forms.ListBox();
-			this.tcValues = new System.Windows.Forms.TabPage();
+			this.tpValues = new System.Windows.Forms.TabPage();
 			this.dgValues = new System.Windows.Forms.DataGrid();
-			this.tcTables = new System.Windows.Forms.TabPage();
+			this.tpTables = new System.Windows.Forms.TabPage();
 			this.dgTables = new System.Windows.Forms.DataGrid();
 			this.tpContent = new System.Windows.Forms.TabPage();
 			this.tcContentQuery = new System.Windows.Forms.TabControl();
@@ -235,7 +235,7 @@ namespace QueryMaker
 			this.label6 = new System.Windows.Forms.Label();
 			this.tbSetName = new System.Windows.Forms.TextBox();
 			this.label5 = new System.Windows.Forms.Label();
-			this.tnPage = new System.Windows.Forms.TabPage();
+			this.tpPage = new System.Windows.Forms.TabPage();
 			this.tbPageTarget = new System.Windows.Forms.TextBox();
 			this.label20 = new System.Windows.Forms.Label();
 			this.tbPageId = new System.Windows.Forms.TextBox();
@@ -255,9 +255,9 @@ namespace QueryMaker
 			this.pnlBottomRight.SuspendLayout();
 			this.tcMain.SuspendLayout();
 			this.tpParseLog.SuspendLayout();
-			this.tcValues.SuspendLayout();
+			this.tpValues.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.dgValues)).BeginInit();
-			this.tcTables.SuspendLayout();
+			this.tpTables.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.dgTables)).BeginInit();
 			this.tpContent.SuspendLayout();
 			this.pnlTopRight.SuspendLayout();
@@ -270,7 +270,7 @@ namespace QueryMaker
 			this.tpGetTable.SuspendLayout();
 			this.tpSubmit.SuspendLayout();
 			this.tpSet.SuspendLayout();
-			this.tnPage.SuspendLayout();
+			this.tpPage.SuspendLayout();
 			this.tpJump.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -508,8 +508,8 @@ namespace QueryMaker
 			// tcMain
 			// 
 			this.tcMain.Controls.Add(this.tpParseLog);
-			this.tcMain.Controls.Add(this.tcValues);
-			this.tcMain.Controls.Add(this.tcTables);
+			this.tcMain.Controls.Add(this.tpValues);
+			this.tcMain.Controls.Add(this.tpTables);
 			this.tcMain.Controls.Add(this.tpContent);
 			this.tcMain.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.tcMain.Location = new System.Drawing.Point(0, 0);
@@ -535,15 +535,15 @@ namespace QueryMaker
 			this.lbLog.Size = new System.Drawing.Size(524, 147);
 			this.lbLog.TabIndex = 0;
 			// 
-			// tcValues
+			// tpValues
 			// 
-			this.tcValues.Controls.Add(this.dgValues);
-			this.tcValues.Location = new System.Drawing.Point(4, 22);
-			this.tcValues.Name = "tcValues";
-			this.tcValues.Size = new System.Drawing.Size(524, 147);
-			this.tcValues.TabIndex = 1;
-			this.tcValues.Text = "Values";
-			this.tcValues.Visible = false;
+			this.tpValues.Controls.Add(this.dgValues);
+			this.tpValues.Location = new System.Drawing.Point(4, 22);
+			this.tpValues.Name = "tpValues";
+			this.tpValues.Size = new System.Drawing.Size(524, 147);
+			this.tpValues.TabIndex = 1;
+			this.tpValues.Text = "Values";
+			this.tpValues.Visible = false;
 			// 
 			// dgValues
 			// 
@@ -557,15 +557,15 @@ namespace QueryMaker
 			this.dgValues.Size = new System.Drawing.Size(524, 147);
 			this.dgValues.TabIndex = 0;
 			// 
-			// tcTables
+			// tpTables
 			// 
-			this.tcTables.Controls.Add(this.dgTables);
-			this.tcTables.Location = new System.Drawing.Point(4, 22);
-			this.tcTables.Name = "tcTables";
-			this.tcTables.Size = new System.Drawing.Size(524, 147);
-			this.tcTables.TabIndex = 2;
-			this.tcTables.Text = "Tables";
-			this.tcTables.Visible = false;
+			this.tpTables.Controls.Add(this.dgTables);
+			this.tpTables.Location = new System.Drawing.Point(4, 22);
+			this.tpTables.Name = "tpTables";
+			this.tpTables.Size = new System.Drawing.Size(524, 147);
+			this.tpTables.TabIndex = 2;
+			this.tpTables.Text = "Tables";
+			this.tpTables.Visible = false;
 			// 
 			// dgTables
 			// 
@@ -618,7 +618,7 @@ namespace QueryMaker
 			this.tcProps.Controls.Add(this.tpGetTable);
 			this.tcProps.Controls.Add(this.tpSubmit);
 			this.tcProps.Controls.Add(this.tpSet);
-			this.tcProps.Controls.Add(this.tnPage);
+			this.tcProps.Controls.Add(this.tpPage);
 			this.tcProps.Controls.Add(this.tpJump);
 			this.tcProps.Location = new System.Drawing.Point(0, -23);
 			this.tcProps.Name = "tcProps";
@@ -1035,18 +1035,18 @@ namespace QueryMaker
 			this.label5.TabIndex = 3;
 			this.label5.Text = "Name";
 			// 
-			// tnPage
+			// tpPage
 			// 
-			this.tnPage.Controls.Add(this.tbPageTarget);
-			this.tnPage.Controls.Add(this.label20);
-			this.tnPage.Controls.Add(this.tbPageId);
-			this.tnPage.Controls.Add(this.label15);
-			this.tnPage.Location = new System.Drawing.Point(4, 22);
-			this.tnPage.Name = "tnPage";
-			this.tnPage.Size = new System.Drawing.Size(528, 216);
-			this.tnPage.TabIndex = 8;
-			this.tnPage.Tag = "Page";
-			this.tnPage.Text = "Page";
+			this.tpPage.Controls.Add(this.tbPageTarget);
+			this.tpPage.Controls.Add(this.label20);
+			this.tpPage.Controls.Add(this.tbPageId);
+			this.tpPage.Controls.Add(this.label15);
+			this.tpPage.Location = new System.Drawing.Point(4, 22);
+			this.tpPage.Name = "tpPage";
+			this.tpPage.Size = new System.Drawing.Size(528, 216);
+			this.tpPage.TabIndex = 8;
+			this.tpPage.Tag = "Page";
+			this.tpPage.Text = "Page";
 			// 
 			// tbPageTarget
 			// 
@@ -1208,9 +1208,9 @@ namespace QueryMaker
 			this.pnlBottomRight.ResumeLayout(false);
 			this.tcMain.ResumeLayout(false);
 			this.tpParseLog.ResumeLayout(false);
-			this.tcValues.ResumeLayout(false);
+			this.tpValues.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.dgValues)).EndInit();
-			this.tcTables.ResumeLayout(false);
+			this.tpTables.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.dgTables)).EndInit();
 			this.tpContent.ResumeLayout(false);
 			this.pnlTopRight.ResumeLayout(false);
@@ -1223,7 +1223,7 @@ namespace QueryMaker
 			this.tpGetTable.ResumeLayout(false);
 			this.tpSubmit.ResumeLayout(false);
 			this.tpSet.ResumeLayout(false);
-			this.tnPage.ResumeLayout(false);
+			this.tpPage.ResumeLayout(false);
 			this.tpJump.ResumeLayout(false);
 			this.ResumeLayout(false);
 
