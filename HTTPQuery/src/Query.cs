@@ -787,8 +787,8 @@ namespace HTTPQuery
 			string sTargetDir = m_oBasePaths[sBaseId];
 			sURL = sURL.Replace("./", sTargetDir + "/");
 			
-			
-			if  ((!sURL.ToLower().StartsWith("http://")) && (!sURL.ToLower().StartsWith("file://")))
+			string sURLLower = sURL.ToLower();
+			if  ((!sURLLower.StartsWith("http://")) && (!sURLLower.StartsWith("file://")))
 			{
 				sURL = sTargetDir + "/" + sActualInput;
 			}
